@@ -9,8 +9,8 @@ namespace LorneLio
         #region 子类引用
 
         /// <summary>
-        /// TimeOut is the value TotalTime returns to after a full countdown. TotalTime is the live
-        /// counter that CountDown decrements.
+        /// TimeOut is the value each countdown starts from and TotalTime returns to after it runs
+        /// out. TotalTime is the live counter that CountDown decrements.
         /// </summary>
         protected bool isDebug = false;
 
@@ -368,12 +368,14 @@ namespace LorneLio
         }
         /// <summary>
         /// The countdown runs only when the video is to be shown right away, not for a cache load.
+        /// A new call stops the countdown of the earlier one.
         /// The callbacks stop it by name, so its string name must match the CountDown method.
         /// </summary>
         public void ShowRewardBasedVideo(bool isShow)
         {
             fbVideoCount = 0;
             mobVideoCount = 0;
+            StopCoroutine("CountDown");
             isShowVideoCall = delegate (int type, string mgs) {
                 if (isShow)
                 {
@@ -415,9 +417,11 @@ namespace LorneLio
         }
         /// <summary>
         /// The countdown is stopped on final failure and on success, so it only keeps running while
-        /// a load is still pending.
+        /// a load is still pending. Once it has run out, the pending load's answers are ignored.
         /// </summary>
         protected void FVideoCall(int code, string mgs) {
+            if (isShowVideoCall == null)
+                return;
             if (code == 1)
             {
                 if (mobVideos.Count > mobVideoCount)
@@ -448,6 +452,8 @@ namespace LorneLio
         /// that came from mob.
         /// </summary>
         protected void MobVideoCall(int code,string mgs) { 
+            if (isShowVideoCall == null)
+                return;
             if (code == 0)
             {
                 StopCoroutine("CountDown");
@@ -498,11 +504,12 @@ namespace LorneLio
 
 
         /// <summary>
-        /// This counts TotalTime down once a second until it drops below zero; with TotalTime 60
-        /// that takes about 61 seconds. Only when it finishes on its own is TotalTime reset to
-        /// TimeOut. If it is stopped early, TotalTime keeps the partly counted-down value.
+        /// This counts TotalTime down from TimeOut once a second until it drops below zero; with
+        /// TimeOut 60 that takes about 61 seconds. When it runs out, TotalTime is reset to TimeOut,
+        /// the pending load is cancelled and the video is reported as failed.
         /// </summary>
         private IEnumerator CountDown() {
+            TotalTime = TimeOut;
             while (TotalTime >= 0)
             {                
                 yield return new WaitForSeconds(1f);
@@ -511,6 +518,8 @@ namespace LorneLio
             }
             TotalTime = TimeOut;
             Debug.Log("Time Out!");
+            isShowVideoCall = null;
+            LoadVideoFaied(1, "Time Out");
         }
         #endregion
     }
