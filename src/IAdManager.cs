@@ -8,14 +8,12 @@ namespace LorneLio
     {
         #region 子类引用
 
-        /// <summary>
-        /// TimeOut is the value each countdown starts from and TotalTime returns to after it runs
-        /// out. TotalTime is the live counter that CountDown decrements.
-        /// </summary>
         protected bool isDebug = false;
 
         /// <summary>
         /// 自动加载超时时间
+        /// TimeOut is the value each countdown starts from and TotalTime returns to after it runs
+        /// out. TotalTime is the live counter that CountDown decrements.
         /// </summary>
         protected int TimeOut = 60;
         public int TotalTime = 60;
