@@ -24,8 +24,8 @@ namespace LorneLio
 
         /// <summary>
         /// The per-platform lists below are configuration. The working lists fbInterstitials,
-        /// mobVideos and so on are separate fields, and the code shown here never copies the
-        /// configuration into them.
+        /// mobVideos and so on are separate fields, into which the subclass's InitAd copies the
+        /// platform's lists.
         /// </summary>
         public string googleAppId_ios;
 
